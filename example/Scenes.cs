@@ -13,7 +13,11 @@ public static class Scenes {
 	/// Loads scene 0 with the project's physics settings. extra adds to the level scene.
 	/// </summary>
 	public static void Boot(Action extra = null) {
-		Engine.Start(Menu, () => { Level(); if (extra != null) extra(); }, End);
+		Load(Menu, () => { Level(); if (extra != null) extra(); }, End);
+	}
+
+	public static void Load(params Action[] scenes) {
+		Engine.Start(scenes);
 		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Trigger"), LayerMask.NameToLayer("Trigger"));
 	}
 

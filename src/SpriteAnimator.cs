@@ -16,14 +16,13 @@ public class SpriteAnimator : MonoBehaviour {
 	}
 
 	public SpriteAnimation CurrentAnim{
-		get{
-			if(currentAnim == null){
-				currentAnim = Find(current) ?? animations[0];
-				currentAnim.animator = this;
-				current = currentAnim.name;
-			}
-			return currentAnim;
-		}
+		get{return currentAnim;}
+	}
+
+	void Awake(){
+		currentAnim = animations[0];
+		currentAnim.animator = this;
+		current = currentAnim.name;
 	}
 
 	public void Play(string name){
@@ -52,7 +51,7 @@ public class SpriteAnimator : MonoBehaviour {
 			Debug.LogError("SpriteAnimator has no animation " + name);
 			return;
 		}
-		if(next != CurrentAnim || currentAnim.stopped){
+		if(next != currentAnim || currentAnim.stopped){
 			next.frame = reversed ? next.frames - 1 : 0;
 		}
 		next.animator = this;
@@ -65,11 +64,11 @@ public class SpriteAnimator : MonoBehaviour {
 	}
 
 	public void Pause(){
-		CurrentAnim.paused = true;
+		currentAnim.paused = true;
 	}
 
 	public void Stop(){
-		CurrentAnim.stopped = true;
+		currentAnim.stopped = true;
 	}
 
 	internal void Face(int direction){
@@ -91,7 +90,7 @@ public class SpriteAnimator : MonoBehaviour {
 	}
 
 	void Update(){
-		SpriteAnimation a = CurrentAnim;
+		SpriteAnimation a = currentAnim;
 		if(!a.Playing){
 			return;
 		}
