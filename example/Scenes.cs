@@ -69,7 +69,7 @@ public static class Scenes {
 
 		CatNew cat = Cat(catStart);
 
-		GameObject deathZone = Box("DeathZone", new Vector3(0, -3, 0), new Vector3(40, 2, 1), true);
+		GameObject deathZone = Zone("DeathZone", new Vector3(0, -3, 0), new Vector3(40, 2, 1));
 		deathZone.AddComponent<DeathZone>();
 		Checkpoint checkpoint = Checkpoint(new Vector3(-1, 0.5f, 0));
 		checkpoint.deathZone = deathZone;
@@ -92,6 +92,15 @@ public static class Scenes {
 	}
 
 	/// <summary>
+	/// A trigger on the Trigger layer, which the cat's contacts and rays do not see.
+	/// </summary>
+	public static GameObject Zone(string name, Vector3 position, Vector3 scale) {
+		GameObject zone = Box(name, position, scale, true);
+		zone.layer = LayerMask.NameToLayer("Trigger");
+		return zone;
+	}
+
+	/// <summary>
 	/// A box whose top corners carry a leftEdge and a rightEdge, tagged edgeTag on the Edge layer,
 	/// for AddCollider to size.
 	/// </summary>
@@ -109,7 +118,7 @@ public static class Scenes {
 	}
 
 	public static Checkpoint Checkpoint(Vector3 position) {
-		GameObject go = Box("Checkpoint", position, new Vector3(0.3f, 1, 1), true);
+		GameObject go = Zone("Checkpoint", position, new Vector3(0.3f, 1, 1));
 		GameObject particles = new GameObject("CheckpointParticles");
 		particles.transform.parent = go.transform;
 		particles.AddComponent<ParticleEmitter>();
