@@ -162,7 +162,7 @@ public static class Scenes {
 
 		cat.down = Sensor(go, "down", 0, -0.02f, 0.24f, 0.04f);
 		cat.farDown = Sensor(go, "farDown", 0, -0.3f, 0.2f, 0.3f);
-		cat.up = Sensor(go, "up", 0, 0.48f, 0.24f, 0.06f);
+		cat.up = Sensor(go, "up", 0, 0.48f, 0.36f, 0.06f);
 		cat.left = Sensor(go, "left", -0.185f, 0.22f, 0.07f, 0.3f);
 		cat.right = Sensor(go, "right", 0.185f, 0.22f, 0.07f, 0.3f);
 		cat.leftDown = Sensor(go, "leftDown", -0.1f, -0.07f, 0.2f, 0.1f);
