@@ -117,6 +117,27 @@ public static class Scenes {
 		return ledge;
 	}
 
+	public static ClimbZone ClimbZone(Vector3 position, Vector3 scale) {
+		GameObject zone = Box("ClimbZone", position, scale, true);
+		return zone.AddComponent<ClimbZone>();
+	}
+
+	/// <summary>
+	/// A ledge tagged moving that follows waypoints from start to end and back.
+	/// </summary>
+	public static FollowWaypoints2 Platform(Vector3 start, Vector3 end, Vector3 scale, float speed) {
+		GameObject platform = Ledge("Platform", start, scale, "Edge");
+		platform.tag = "moving";
+		Waypoint first = new GameObject("Waypoint").AddComponent<Waypoint>();
+		first.transform.position = start;
+		first.next = new GameObject("Waypoint").AddComponent<Waypoint>();
+		first.next.transform.position = end;
+		FollowWaypoints2 follow = platform.AddComponent<FollowWaypoints2>();
+		follow.firstWaypoint = first;
+		follow.speed = speed;
+		return follow;
+	}
+
 	public static Checkpoint Checkpoint(Vector3 position) {
 		GameObject go = Zone("Checkpoint", position, new Vector3(0.3f, 1, 1));
 		GameObject particles = new GameObject("CheckpointParticles");
