@@ -138,6 +138,23 @@ public static class Scenes {
 		return follow;
 	}
 
+	/// <summary>
+	/// A cat flap on a hinge, kept still: the stand-in simulates no joints.
+	/// </summary>
+	public static CatFlap CatFlap(Vector3 position, bool locked) {
+		GameObject go = Box("CatFlap", position, new Vector3(0.05f, 0.4f, 1), false);
+		go.tag = "CatFlap";
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<HingeJoint>();
+		CatFlap flap = go.AddComponent<CatFlap>();
+		flap.locked = locked;
+		flap.opening = Clip("opening");
+		GameObject blink = new GameObject("blinkblink");
+		blink.transform.parent = go.transform;
+		flap.blinkblink = blink.AddComponent<ParticleEmitter>();
+		return flap;
+	}
+
 	public static Checkpoint Checkpoint(Vector3 position) {
 		GameObject go = Zone("Checkpoint", position, new Vector3(0.3f, 1, 1));
 		GameObject particles = new GameObject("CheckpointParticles");
