@@ -5,14 +5,7 @@ using Xunit;
 public class CatEdgeTests {
 
 	static List<CatNew.State> States(int frames) {
-		List<CatNew.State> seen = new List<CatNew.State>();
-		for (int i = 0; i < frames; i++) {
-			Engine.Frame();
-			if (!seen.Contains(CatNew.CAT.CurrentState)) {
-				seen.Add(CatNew.CAT.CurrentState);
-			}
-		}
-		return seen;
+		return Game.Seen(() => CatNew.CAT.CurrentState, frames);
 	}
 
 	[Fact]

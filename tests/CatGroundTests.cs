@@ -5,14 +5,7 @@ using Xunit;
 public class CatGroundTests {
 
 	static List<string> Watch(CatNew cat, int frames) {
-		List<string> seen = new List<string>();
-		for (int i = 0; i < frames; i++) {
-			Engine.Frame();
-			if (!seen.Contains(cat.anim.current)) {
-				seen.Add(cat.anim.current);
-			}
-		}
-		return seen;
+		return Game.Seen(() => cat.anim.current, frames);
 	}
 
 	[Fact]

@@ -100,13 +100,8 @@ public class CatJumpTests {
 	}
 
 	static List<CatNew.State> Drop(float height) {
-		List<CatNew.State> seen = new List<CatNew.State>();
 		Game.Place(-6, height);
-		for (int i = 0; i < 40; i++) {
-			Engine.Frame();
-			seen.Add(CatNew.CAT.CurrentState);
-		}
-		return seen;
+		return Game.Seen(() => CatNew.CAT.CurrentState, 40);
 	}
 
 	[Fact]

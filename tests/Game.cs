@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -43,6 +44,20 @@ static class Game {
 		Engine.SetAxis(axis, value);
 		Engine.Frames(frames);
 		Engine.SetAxis(axis, 0);
+	}
+
+	/// <summary>
+	/// Runs the frames and gives each value read after them, in the order first seen.
+	/// </summary>
+	public static List<T> Seen<T>(Func<T> read, int frames) {
+		List<T> seen = new List<T>();
+		for (int i = 0; i < frames; i++) {
+			Engine.Frame();
+			if (!seen.Contains(read())) {
+				seen.Add(read());
+			}
+		}
+		return seen;
 	}
 
 	public static float X { get { return CatNew.CAT.transform.position.x; } }

@@ -127,8 +127,6 @@ namespace UnityEngine {
 			EndOfFrame();
 		}
 
-		public static IList<GameObject> Objects { get { return objects.FindAll(go => !go.destroyed); } }
-
 		public static GameObject Find(string name) {
 			return objects.Find(go => !go.destroyed && go.name == name);
 		}

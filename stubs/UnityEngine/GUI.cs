@@ -7,8 +7,6 @@ using System.Collections.Generic;
 namespace UnityEngine {
 
 	public enum ScaleMode {
-		StretchToFill,
-		ScaleAndCrop,
 		ScaleToFit
 	}
 

@@ -34,11 +34,6 @@ namespace UnityEngine {
 			return a.x * b.x + a.y * b.y + a.z * b.z;
 		}
 
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) {
-			t = Mathf.Clamp(t, 0, 1);
-			return a + (b - a) * t;
-		}
-
 		/// <summary>
 		/// A critically damped spring over Time.deltaTime that reaches the target in about smoothTime.
 		/// </summary>

@@ -103,9 +103,6 @@ namespace UnityEngine {
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") {
-		}
-
 		public GameObject(string name) {
 			this.name = name;
 			Engine.objects.Add(this);
@@ -268,10 +265,6 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() where T : Component {
 			return owner.GetComponent<T>();
-		}
-
-		public Component[] GetComponents(Type type) {
-			return owner.GetComponents(type);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component {

@@ -15,16 +15,10 @@ namespace UnityEngine {
 
 	[Flags]
 	public enum RigidbodyConstraints {
-		None = 0,
 		FreezePositionX = 2,
 		FreezePositionY = 4,
 		FreezePositionZ = 8,
-		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezeRotation = 112
 	}
 
 	public class Rigidbody : Component {
@@ -100,7 +94,7 @@ namespace UnityEngine {
 	public class Collider : Component {
 		public bool isTrigger;
 
-		public Rigidbody attachedRigidbody {
+		internal Rigidbody attachedRigidbody {
 			get {
 				for (Transform t = transform; t != null; t = t.parent) {
 					Rigidbody body = t.gameObject.rigidbody;
