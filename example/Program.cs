@@ -12,13 +12,14 @@ public static class Program {
 	static string lastScreen = "";
 
 	public static void Main() {
+		// The scripts log to standard error every frame the menu is open; that log is left out here.
 		Console.SetError(TextWriter.Null);
 		Scenes.Boot();
 		Run(5);
 
 		Say("Play from the menu");
 		GUILayout.Click("Play");
-		Run(5);
+		Run(25);
 		Cat("standing at the start");
 
 		Say("walk right");
