@@ -247,7 +247,7 @@ namespace UnityEngine {
 			}
 		}
 
-		static List<T> Live<T>() where T : Component {
+		internal static List<T> Live<T>() where T : Component {
 			List<T> live = new List<T>();
 			foreach (GameObject go in objects.ToArray()) {
 				if (go.active && !go.destroyed) {

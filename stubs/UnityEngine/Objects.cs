@@ -305,10 +305,6 @@ namespace UnityEngine {
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messages = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 		internal bool started;
 
-		internal bool Has(string message) {
-			return Lookup(GetType()).ContainsKey(message);
-		}
-
 		internal void Send(string message, object argument) {
 			MethodInfo method;
 			if (!Lookup(GetType()).TryGetValue(message, out method)) {

@@ -198,7 +198,7 @@ namespace UnityEngine {
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) {
 			hitInfo = new RaycastHit();
 			bool found = false;
-			foreach (Collider c in Live()) {
+			foreach (Collider c in Engine.Live<Collider>()) {
 				if ((layerMask & (1 << c.gameObject.layer)) == 0) {
 					continue;
 				}
@@ -248,20 +248,6 @@ namespace UnityEngine {
 			return p.x > min.x && p.x < max.x && p.y > min.y && p.y < max.y && p.z > min.z && p.z < max.z;
 		}
 
-		static List<Collider> Live() {
-			List<Collider> live = new List<Collider>();
-			foreach (GameObject go in Engine.objects.ToArray()) {
-				if (!go.destroyed && go.active) {
-					foreach (Component c in go.components) {
-						if (c is Collider && !c.destroyed) {
-							live.Add((Collider)c);
-						}
-					}
-				}
-			}
-			return live;
-		}
-
 		static bool Overlap(Bounds a, Bounds b, out Vector3 depth) {
 			depth = Vector3.zero;
 			for (int axis = 0; axis < 3; axis++) {
@@ -278,17 +264,11 @@ namespace UnityEngine {
 		/// One fixed step: moves the bodies, pushes them out of solid colliders, then sends the trigger messages.
 		/// </summary>
 		internal static void Step(float dt) {
-			List<Rigidbody> bodies = new List<Rigidbody>();
-			foreach (GameObject go in Engine.objects.ToArray()) {
-				Rigidbody body = go.active && !go.destroyed ? go.rigidbody : null;
-				if (body) {
-					bodies.Add(body);
-				}
-			}
+			List<Rigidbody> bodies = Engine.Live<Rigidbody>();
 			foreach (Rigidbody body in bodies) {
 				body.Integrate(dt);
 			}
-			List<Collider> colliders = Live();
+			List<Collider> colliders = Engine.Live<Collider>();
 			Dictionary<Collider, Rigidbody> owners = new Dictionary<Collider, Rigidbody>();
 			foreach (Collider c in colliders) {
 				owners[c] = c.attachedRigidbody;
