@@ -20,8 +20,10 @@ public class SpriteAnimator : MonoBehaviour {
 	}
 
 	void Awake(){
+		foreach(SpriteAnimation a in animations){
+			a.animator = this;
+		}
 		currentAnim = animations[0];
-		currentAnim.animator = this;
 		current = currentAnim.name;
 	}
 
@@ -54,7 +56,6 @@ public class SpriteAnimator : MonoBehaviour {
 		if(next != currentAnim || currentAnim.stopped){
 			next.frame = reversed ? next.frames - 1 : 0;
 		}
-		next.animator = this;
 		next.reversed = reversed;
 		next.paused = false;
 		next.stopped = false;
