@@ -218,8 +218,6 @@ namespace UnityEngine {
 		}
 
 		internal GameObject Copy(Transform parent) {
-			bool wasLoading = Engine.loading;
-			Engine.loading = true;
 			GameObject copy = new GameObject(name + (parent == null ? "(Clone)" : ""));
 			copy.tag = tag;
 			copy.layer = layer;
@@ -237,7 +235,6 @@ namespace UnityEngine {
 			foreach (Transform child in transform.children) {
 				child.gameObject.Copy(copy.transform);
 			}
-			Engine.loading = wasLoading;
 			return copy;
 		}
 	}
