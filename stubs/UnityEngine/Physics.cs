@@ -172,8 +172,7 @@ namespace UnityEngine {
 	public static class Physics {
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static readonly HashSet<int> ignored = new HashSet<int>();
-		static Dictionary<long, Collider[]> touching = new Dictionary<long, Collider[]>();
-		static readonly Dictionary<Collider, int> ids = new Dictionary<Collider, int>();
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
 			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
@@ -317,7 +316,8 @@ namespace UnityEngine {
 		/// where one is a trigger and one has a body, never within one body nor across ignored layers.
 		/// </summary>
 		static void SendTriggers(List<Collider> colliders, Dictionary<Collider, Rigidbody> owners) {
-			Dictionary<long, Collider[]> now = new Dictionary<long, Collider[]>();
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			List<Bounds> bounds = colliders.ConvertAll(c => c.WorldBounds());
 			for (int i = 0; i < colliders.Count; i++) {
 				for (int j = i + 1; j < colliders.Count; j++) {
 					Collider a = colliders[i], b = colliders[j];
@@ -326,20 +326,20 @@ namespace UnityEngine {
 						continue;
 					}
 					Vector3 depth;
-					if (Overlap(a.WorldBounds(), b.WorldBounds(), out depth)) {
-						now[Key(a, b)] = new Collider[] { a, b };
+					if (Overlap(bounds[i], bounds[j], out depth)) {
+						now.Add((a, b));
 					}
 				}
 			}
-			foreach (KeyValuePair<long, Collider[]> pair in now) {
-				string message = touching.ContainsKey(pair.Key) ? "OnTriggerStay" : "OnTriggerEnter";
-				Tell(pair.Value[0], pair.Value[1], message);
-				Tell(pair.Value[1], pair.Value[0], message);
+			foreach ((Collider a, Collider b) in now) {
+				string message = touching.Contains((a, b)) ? "OnTriggerStay" : "OnTriggerEnter";
+				Tell(a, b, message);
+				Tell(b, a, message);
 			}
-			foreach (KeyValuePair<long, Collider[]> pair in touching) {
-				if (!now.ContainsKey(pair.Key) && pair.Value[0] && pair.Value[1] && pair.Value[0].gameObject.active && pair.Value[1].gameObject.active) {
-					Tell(pair.Value[0], pair.Value[1], "OnTriggerExit");
-					Tell(pair.Value[1], pair.Value[0], "OnTriggerExit");
+			foreach ((Collider a, Collider b) in touching) {
+				if (!now.Contains((a, b)) && a && b && a.gameObject.active && b.gameObject.active) {
+					Tell(a, b, "OnTriggerExit");
+					Tell(b, a, "OnTriggerExit");
 				}
 			}
 			touching = now;
@@ -359,23 +359,9 @@ namespace UnityEngine {
 			}
 		}
 
-		static long Key(Collider a, Collider b) {
-			return (long)Id(a) << 32 | (uint)Id(b);
-		}
-
-		static int Id(Collider c) {
-			int id;
-			if (!ids.TryGetValue(c, out id)) {
-				id = ids.Count;
-				ids[c] = id;
-			}
-			return id;
-		}
-
 		internal static void Reset() {
 			ignored.Clear();
 			touching.Clear();
-			ids.Clear();
 			gravity = new Vector3(0, -9.81f, 0);
 		}
 	}
