@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Resets the scene. It tears down the GameManager, loads level 0 after 0.2 s, and then removes
-/// itself 0.2 s later.
+/// itself 0.2 s later. It keeps its object across loads, so a scene load started beside it does
+/// not remove it before the reset.
 /// </summary>
 public class DeathStar : MonoBehaviour {
 	Cooldown cd;
@@ -10,6 +11,10 @@ public class DeathStar : MonoBehaviour {
 	public static DeathStar DS;
 	
 	
+	
+	void Awake () {
+		DontDestroyOnLoad(gameObject);
+	}
 	
 	// Use this for initialization
 	void Start () {

@@ -31,7 +31,7 @@ public class LevelFlowTests {
 	}
 
 	[Fact]
-	public void LevelOverShowsTheScoreAndContinueLoadsTheNextLevelUntilTheLastSceneReloadsLevelOne() {
+	public void LevelOverShowsTheScoreAndContinueLoadsTheNextLevelAndTheLastSceneEndsOnAFreshMenu() {
 		Game.Load(Scenes.Menu, Scenes.Level, Scenes.End, Scenes.Level, Scenes.End);
 		GUILayout.Click("Play");
 		Engine.Frames(3);
@@ -48,9 +48,16 @@ public class LevelFlowTests {
 		Assert.Equal(3, Application.loadedLevel);
 		Assert.False(GameManager.GM.menuOn);
 
-		GameManager.GM.LevelOver();
+		GameManager before = GameManager.GM;
+		before.LevelOver();
 		Engine.Frame();
 		Assert.Equal(1, Application.loadedLevel);
+		Engine.Frames(20);
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.False(before);
+		Assert.True(GameManager.GM.menuOn);
+		Assert.Equal(0, Time.timeScale);
+		Assert.Contains("[Play<-]", Game.Screen);
 	}
 
 	/// <summary>
