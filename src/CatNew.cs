@@ -310,8 +310,10 @@ public class CatNew : MonoBehaviour {
 
         switch (currentState) {
             case State.Running:
-                // With a ceiling touching the head no jump is started, only ordinary movement.
+                // With a ceiling touching the head no jump is started, only ordinary movement, and
+                // the press is dropped.
                 if (up.MakingContact) {
+                    jump = false;
                     Running();
                 } else if (Input.GetButtonDown("Jump") || jump) {
 
@@ -663,10 +665,10 @@ public class CatNew : MonoBehaviour {
                         float dist = Mathf.Abs(targetInfo.point.x - transform.position.x);
                         useAbleSpeed *= (dist * 0.9f);
                         useAbleSpeed /= jumpHeightFactor;
-                        // On a moving platform the platform's x velocity is added so the cat lands
-                        // on the edge while it moves.
+                        // On a moving platform the platform's x velocity is added in the jump's
+                        // direction so the cat lands on the edge while it moves.
                         if (hitInfoEdge.collider && hitInfoEdge.collider.transform.parent.CompareTag("moving") && !ForwardMakingContact()) {
-                            useAbleSpeed += hitInfoEdge.collider.transform.parent.gameObject.GetComponent<FollowWaypoints2>().GetVelocity().x;
+                            useAbleSpeed += (anim.FacingRight ? 1 : -1) * hitInfoEdge.collider.transform.parent.gameObject.GetComponent<FollowWaypoints2>().GetVelocity().x;
                         }
                         alterSpeed = true;
                         Debug.Log("Found a mouse!!");
@@ -686,7 +688,7 @@ public class CatNew : MonoBehaviour {
                     }
                     
                     if (hitInfoEdge.collider && hitInfoEdge.collider.transform.parent.CompareTag("moving") && !ForwardMakingContact()) {
-                        useAbleSpeed += hitInfoEdge.collider.transform.parent.gameObject.GetComponent<FollowWaypoints2>().GetVelocity().x;
+                        useAbleSpeed += (anim.FacingRight ? 1 : -1) * hitInfoEdge.collider.transform.parent.gameObject.GetComponent<FollowWaypoints2>().GetVelocity().x;
                     }
                     alterSpeed = true;
                 }
@@ -763,10 +765,9 @@ public class CatNew : MonoBehaviour {
         } else if (rigidbody.velocity.x < -walkSpeed - 0.01f) {
             SetVelocity(-walkSpeed, rigidbody.velocity.y, -walkSpeed);
         }
-        // The int cast happens before the multiply, so only horizontal speeds of at least 1 in
-        // size change the facing; smaller drift leaves it as is.
-        if ((int)rigidbody.velocity.x * 10000000 != 0) {
-            anim.CurrentAnim.FaceTo((int)rigidbody.velocity.x * 10000000);
+        // The facing follows the horizontal speed, below 1 in size too.
+        if ((int)(rigidbody.velocity.x * 10000000) != 0) {
+            anim.CurrentAnim.FaceTo((int)(rigidbody.velocity.x * 10000000));
         }
 
         // jumpedOff blocks landing checks for jumpCD seconds after take-off so the ground contact
@@ -947,6 +948,9 @@ public class CatNew : MonoBehaviour {
                     jump = false;
                 }
             }
+        } else {
+            // A press refused under a ceiling is dropped.
+            jump = false;
         }
     }
 

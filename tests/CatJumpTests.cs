@@ -125,4 +125,41 @@ public class CatJumpTests {
 		Assert.True(bounced);
 		Assert.True(Game.X < -4.7f);
 	}
+
+	[Fact]
+	public void JumpRefusedUnderACeilingIsDropped() {
+		CatNew cat = Game.Play(() => Scenes.Box("Ceiling", new Vector3(-7.6f, 0.99f, 0), new Vector3(0.8f, 1, 1), false));
+		Game.Place(-7.6f, 0.01f);
+		Engine.Tap("Jump");
+		Engine.Frames(20);
+		Engine.SetAxis("Horizontal", -1);
+		Assert.DoesNotContain(CatNew.State.Jumping, Game.Seen(() => cat.CurrentState, 40));
+
+		Engine.SetAxis("Horizontal", 0);
+		Game.Place(-7.6f, 0.01f);
+		Engine.SetAxis("Vertical", -1);
+		Engine.Frames(10);
+		Engine.Tap("Jump");
+		Engine.SetAxis("Horizontal", -1);
+		Assert.Equal(new List<CatNew.State> { CatNew.State.Ducking }, Game.Seen(() => cat.CurrentState, 60));
+	}
+
+	[Fact]
+	public void SlowBounceOffAWallTurnsTheCatAway() {
+		CatNew cat = Game.Play(() => Scenes.Ledge("High", new Vector3(-9.25f, 0.6f, 0), new Vector3(1.5f, 1.2f, 1), "Edge"));
+		Game.Hold("Horizontal", -1, 2);
+		Game.Place(-8.18f, 0.01f);
+		Engine.Tap("Jump");
+		float vx = cat.rigidbody.velocity.x;
+		Assert.InRange(vx, -1, 0);
+		int reversals = 0;
+		for (int i = 0; i < 60; i++) {
+			Engine.Frame();
+			reversals += cat.rigidbody.velocity.x * vx < 0 ? 1 : 0;
+			vx = cat.rigidbody.velocity.x != 0 ? cat.rigidbody.velocity.x : vx;
+		}
+		Assert.Equal(1, reversals);
+		Assert.True(cat.anim.FacingRight);
+		Assert.True(Game.X > -8.18f);
+	}
 }

@@ -59,12 +59,14 @@ public class CatWorldTests {
 	}
 
 	/// <summary>
-	/// Jumps at the platform's left edge and gives the take-off speed and where the platform was.
+	/// Jumps at the platform's near edge, facing way (1 right, -1 left), while the platform moves
+	/// that way, and gives the take-off speed and where the platform was.
 	/// </summary>
-	static float TakeOffToward(float speed, ref Vector3 platformAt) {
+	static float TakeOffToward(float speed, ref Vector3 platformAt, float way = 1) {
 		Vector3 start = platformAt;
-		Game.Play(() => Scenes.Platform(start, start + Vector3.right * 4, new Vector3(1, 0.8f, 1), speed));
-		Game.Place(-6.1f, 0.01f);
+		Game.Play(() => Scenes.Platform(start, start + Vector3.right * 4 * way, new Vector3(1, 0.8f, 1), speed));
+		Game.Hold("Horizontal", way, 2);
+		Game.Place(-5.5f - 0.6f * way, 0.01f);
 		platformAt = Engine.Find("Platform").transform.position;
 		Engine.Tap("Jump");
 		return CatNew.CAT.rigidbody.velocity.x;
@@ -77,5 +79,14 @@ public class CatWorldTests {
 		float still = TakeOffToward(0, ref at);
 		Assert.True(still < 1.4f);
 		Assert.Equal(still + 0.5f, moving, 1);
+	}
+
+	[Fact]
+	public void JumpFacingLeftAtAnEdgeOnAMovingPlatformAddsItsSpeed() {
+		Vector3 at = new Vector3(-5.5f, 0.4f, 0);
+		float moving = TakeOffToward(0.5f, ref at, -1);
+		float still = TakeOffToward(0, ref at, -1);
+		Assert.True(still > -1.4f);
+		Assert.Equal(still - 0.5f, moving, 1);
 	}
 }
