@@ -285,10 +285,6 @@ public class CatNew : MonoBehaviour {
                 checkpointPosition = transform.position;
             }
         }
-        if (Input.GetButtonDown("KillCat")) {
-            Die();
-        }
-
         // Read by nothing shown in this file; only records whether the feet are off the ground.
         climbUp = !(down.MakingContact);
         // ClimbUp keeps the parent so the cat rides along with a moving edge while the climb

@@ -18,6 +18,12 @@ public class Chain : MonoBehaviour {
 		while(transform.childCount > 0){
 			DestroyImmediate(transform.GetChild(0).gameObject);
 		}
+		// Links hang under chainBegin, not this object, so the old ones are destroyed from the list.
+		if(links != null){
+			foreach(GameObject link in links){
+				if(link) DestroyImmediate(link);
+			}
+		}
 
 		// Link count is the distance divided by one link's height, plus one. For example, a
 		// distance of 3 with extents.y of 0.5 gives 3/1 + 1 = 4 links.

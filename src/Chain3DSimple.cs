@@ -22,6 +22,12 @@ public class Chain3DSimple : MonoBehaviour {
 		while(transform.childCount > 0){
 			DestroyImmediate(transform.GetChild(0).gameObject);
 		}
+		// Links hang under chainBegin, not this object, so the old ones are destroyed from the list.
+		if(links != null){
+			foreach(GameObject link in links){
+				if(link) DestroyImmediate(link);
+			}
+		}
 		
 		// Links are spaced 1.3 half-heights apart, so they overlap. For example, a distance of 2.6
 		// with extents.y of 1 gives 2.6/1.3 + 1 = 3 links.
@@ -38,7 +44,7 @@ public class Chain3DSimple : MonoBehaviour {
 			links.Add(Instantiate(linkGraphic, 
 				chainBegin.position + direction*linkGraphic.renderer.bounds.extents.y+ 
 				direction*linkGraphic.renderer.bounds.extents.y*1.3f*i, 
-				linkGraphic.transform.rotation * ( chainBegin.rotation * chainBegin.rotation) * Quaternion.Euler(0, 90*(i%2), 0) ) as GameObject);
+				linkGraphic.transform.rotation * chainBegin.rotation * Quaternion.Euler(0, 90*(i%2), 0) ) as GameObject);
 			
 			(links[i] as GameObject).transform.parent = chainBegin;
 		}
@@ -63,7 +69,7 @@ public class Chain3DSimple : MonoBehaviour {
 				links.Add(Instantiate(linkGraphic, 
 					chainBegin.position + direction*linkGraphic.renderer.bounds.extents.y+ 
 					direction*linkGraphic.renderer.bounds.extents.y*1.3f*i, 
-					linkGraphic.transform.rotation * ( chainBegin.rotation * chainBegin.rotation) * Quaternion.Euler(0, 90*(i%2), 0)) as GameObject);
+					linkGraphic.transform.rotation * chainBegin.rotation * Quaternion.Euler(0, 90*(i%2), 0)) as GameObject);
 				(links[i] as GameObject).transform.parent = chainBegin;
 			}
 		}

@@ -27,8 +27,9 @@ public class CopyLocation : MonoBehaviour {
 				transform.position = target.position;
 			}
 		
-			// The offset is applied after copying, in world axes.
-			transform.position += Vector3.forward*offsetZ + Vector3.right*offsetX + Vector3.up*offsetY;
+			// The offset is applied after copying, in world axes, to the axes that follow the
+			// target; a locked axis keeps its value.
+			transform.position += Vector3.forward*(lockZ ? 0 : offsetZ) + Vector3.right*(lockX ? 0 : offsetX) + Vector3.up*(lockY ? 0 : offsetY);
 		}
 		
 		

@@ -529,7 +529,8 @@ public class GameManager : MonoBehaviour
         if (restart)
         {
             // A forced restart clears only the forced flag, and a normal restart clears
-            // _restarting. restart itself is cleared by SwitchToLevel, not here.
+            // _restarting. restart itself is cleared here, so it runs once per request.
+            restart = false;
             if (_fixFunkyWebplayerBugByRestarting)
             {
                 GameManager._fixFunkyWebplayerBugByRestarting = false;
@@ -783,6 +784,7 @@ public class GameManager : MonoBehaviour
                         GUILayout.BeginVertical();
                         GUILayout.Label("Move Cat Left/Right" + "\n" + "Climb Up" + "\n" + "Jump" + "\n" + "Crouch" + "\n" + "Fall Off" + "\n" + "Pause/Menu");
                         GUILayout.EndVertical();
+                        GUILayout.BeginVertical();
                         GUILayout.Label(": Left/Right" + "\n" + ": X,A or B" + "\n" + ": hold down" + "\n" + ": press Down" + "\n" + ": Start");
                         GUILayout.EndVertical();
                         GUILayout.EndHorizontal();

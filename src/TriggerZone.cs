@@ -12,27 +12,27 @@ public class TriggerZone : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		// Only the first slot is checked for null; a null in a later slot throws when its
-		// components are read.
+		// A null first slot means the list is unused; a null in a later slot is skipped.
 		if(this.switchedMustBeISwitchable != null && this.switchedMustBeISwitchable.Length > 0 && this.switchedMustBeISwitchable[0] != null) {
 			int choose = 0;
 			this.toBeSwitched = new ISwitchable[this.switchedMustBeISwitchable.Length];
 			
 			foreach(GameObject go in switchedMustBeISwitchable) {
+				if(go == null) continue;
 				//check if compo is switchable
 				foreach(MonoBehaviour mb in go.GetComponents(typeof(MonoBehaviour))) {
 					
-					// The first component implementing ISwitchable wins; any non-matching
-					// component checked before it logs an error even when a later one matches.
+					// The first component implementing ISwitchable wins.
 					if(mb is ISwitchable) {
 						this.toBeSwitched[choose] = (ISwitchable)mb;
 						break;
-					} else {
-						Debug.LogError(mb.name + " is no ISwitchable");
 					} //if is switchable
 				} //foreach hte objects components
+				if(this.toBeSwitched[choose] == null) {
+					Debug.LogError(go.name + " is no ISwitchable");
+				}
 				// The index advances per object, so an object without ISwitchable leaves a null
-				// slot and SwitchIt on it throws.
+				// slot, which the triggers skip.
 				choose++;
 			}//foreach objects which have to be switchable
 		} //if switchedMustbeIswitchable set
@@ -43,7 +43,7 @@ public class TriggerZone : MonoBehaviour {
 		if(!nevertriggerAgain && other.CompareTag("Cat")) {
 			if(this.toBeSwitched != null) {
 				foreach(ISwitchable s in toBeSwitched) {
-					s.SwitchIt();
+					if(s != null) s.SwitchIt();
 				}
 			}
 			
@@ -63,7 +63,7 @@ public class TriggerZone : MonoBehaviour {
 		if(!nevertriggerAgain && onlyTriggerOnce == true && other.CompareTag("Cat")) {
 			if(this.toBeSwitched != null) {
 				foreach(ISwitchable s in toBeSwitched) {
-					s.SwitchIt();
+					if(s != null) s.SwitchIt();
 				}
 			}
 			

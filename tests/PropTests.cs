@@ -36,6 +36,9 @@ public class PropTests {
 		chain.chainEnd.position = new Vector3(0, 3, 0);
 		Engine.Frame();
 		Assert.Equal(7, Active(chain.chainBegin));
+		chain.reset = true;
+		Engine.Frame();
+		Assert.Equal(7, chain.chainBegin.GetComponentsInChildren<Transform>(true).Length - 1);
 	}
 
 	[Fact]
@@ -47,14 +50,19 @@ public class PropTests {
 			chain.chainBegin = new GameObject("Begin").transform;
 			chain.chainEnd = new GameObject("End").transform;
 			chain.chainEnd.position = new Vector3(1.3f, 0, 0);
+			chain.chainBegin.rotation = Quaternion.Euler(0, 0, 30);
 		});
 		Transform[] links = chain.chainBegin.GetComponentsInChildren<Transform>();
 		Assert.Equal(5, links.Length - 1);
 		Assert.Equal(0.25f + 0.325f * 4, links[5].position.x, 2);
 		Assert.Equal(0, links[5].position.y, 2);
+		Assert.Equal(-0.5f, (links[1].rotation * Vector3.up).x, 3);
 		chain.chainEnd.position = new Vector3(0.65f, 0, 0);
 		Engine.Frame();
 		Assert.Equal(3, Active(chain.chainBegin));
+		chain.reset = true;
+		Engine.Frame();
+		Assert.Equal(3, chain.chainBegin.GetComponentsInChildren<Transform>(true).Length - 1);
 	}
 
 	[Fact]
@@ -100,6 +108,7 @@ public class PropTests {
 			copy.transform.position = new Vector3(0, 5, 0);
 			copy.target = Engine.Find("Cat").transform;
 			copy.lockY = true;
+			copy.offsetY = 1;
 			copy.offsetX = 1;
 			copy.offsetZ = 2;
 		});

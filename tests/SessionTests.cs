@@ -28,6 +28,21 @@ public class SessionTests {
 	}
 
 	[Fact]
+	public void RestartPressedAgainDuringTheResetIsClearedSoPlayStillStartsTheGame() {
+		Game.Play();
+		Engine.Tap("Restart");
+		Engine.Frames(12);
+		Assert.True(DeathStar.DS);
+		Engine.Tap("Restart");
+		Engine.Frames(20);
+		GUILayout.Click("Play");
+		Engine.Frames(20);
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.True(CatNew.CAT);
+		Assert.False(GameManager.GM.menuOn);
+	}
+
+	[Fact]
 	public void CaughtBonusesFlyToTheHudAndAreCounted() {
 		Game.Play();
 		Vector3 spot = CatNew.CAT.transform.position;
@@ -70,6 +85,6 @@ public class SessionTests {
 		Assert.True(Game.X > x + 0.3f);
 		Engine.Tap("KillCat");
 		Assert.Equal(x, Game.X, 2);
-		Assert.Contains(cat.meow, cat.GetComponent<AudioSource>().played);
+		Assert.Single(cat.GetComponent<AudioSource>().played, clip => clip == cat.meow);
 	}
 }

@@ -31,6 +31,20 @@ public class SwitchTests {
 	}
 
 	[Fact]
+	public void TriggerZoneSkipsEmptySlotsAndObjectsWithoutASwitchable() {
+		CatFlap second = null;
+		Game.Play(() => {
+			Build(true, true);
+			second = Scenes.CatFlap(new Vector3(-2, 2, 0), true);
+			zone.switchedMustBeISwitchable = new GameObject[] { flap.gameObject, null, new GameObject("Plain"), second.gameObject };
+		});
+		Game.Place(-5, 0.01f);
+		Assert.False(flap.locked);
+		Assert.False(second.locked);
+		Assert.False(zone.gameObject.active);
+	}
+
+	[Fact]
 	public void TriggerZoneForEveryTimeSwitchesOnEachEntryButNotWhileInside() {
 		Game.Play(() => Build(false, false));
 		Assert.False(flap.blinkblink.emit);

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine's UnityEngine API, written from this project's calls:
 // the immediate-mode GUI. Nothing is drawn: each frame's OnGUI pass records the labels,
 // buttons and toggles in order, for the host to read as the screen, and answers the
-// clicks and slider values that the host set for it.
+// clicks and slider values that the host set for it. A group ended that was never begun
+// throws, as the engine's layout does.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -27,6 +29,7 @@ namespace UnityEngine {
 		static readonly List<string> clicking = new List<string>();
 		static readonly Dictionary<int, float> sliders = new Dictionary<int, float>();
 		static int sliderIndex;
+		static int groups;
 
 		/// <summary>
 		/// What the last GUI pass showed: labels as text, buttons in brackets, toggles with their box.
@@ -53,6 +56,7 @@ namespace UnityEngine {
 			clicking.AddRange(clicks);
 			clicks.Clear();
 			sliderIndex = 0;
+			groups = 0;
 		}
 
 		internal static void EndPass() {
@@ -73,21 +77,33 @@ namespace UnityEngine {
 		}
 
 		public static void BeginArea(Rect screenRect) {
+			groups++;
 		}
 
 		public static void EndArea() {
+			EndGroup();
 		}
 
 		public static void BeginHorizontal() {
+			groups++;
 		}
 
 		public static void EndHorizontal() {
+			EndGroup();
 		}
 
 		public static void BeginVertical() {
+			groups++;
 		}
 
 		public static void EndVertical() {
+			EndGroup();
+		}
+
+		static void EndGroup() {
+			if (groups-- == 0) {
+				throw new InvalidOperationException("EndLayoutGroup: BeginLayoutGroup must be called first.");
+			}
 		}
 
 		public static void FlexibleSpace() {
