@@ -139,6 +139,7 @@ public class BirdBurst : MonoBehaviour {
         {
             Activate();
             cat = other.GetComponent<CatNew>();
+            source.PlayOneShot(flapping);
         }
     }
 

@@ -94,6 +94,8 @@ public class Cat : MonoBehaviour {
                     {
                         jumping = false;
                         highJumping = false;
+                        normalJumping = false;
+                        longJumping = false;
                         anim.Play("landing");
                         // Take-off x minus landing x gives the jump distance that is logged; its
                         // sign follows direction, hence the Abs.

@@ -663,7 +663,7 @@ public class CatNew : MonoBehaviour {
                         useAbleSpeed /= jumpHeightFactor;
                         // On a moving platform the platform's x velocity is added in the jump's
                         // direction so the cat lands on the edge while it moves.
-                        if (hitInfoEdge.collider && hitInfoEdge.collider.transform.parent.CompareTag("moving") && !ForwardMakingContact()) {
+                        if (hitInfoEdge.collider && hitInfoEdge.collider.transform.parent && hitInfoEdge.collider.transform.parent.CompareTag("moving") && !ForwardMakingContact()) {
                             useAbleSpeed += (anim.FacingRight ? 1 : -1) * hitInfoEdge.collider.transform.parent.gameObject.GetComponent<FollowWaypoints2>().GetVelocity().x;
                         }
                         alterSpeed = true;
@@ -801,8 +801,8 @@ public class CatNew : MonoBehaviour {
                 if (fallOffCooldown.Cooled) {
                     fallOffCooldown = new Cooldown(minClingTime);
                 }
+                return;
             }
-            return;
         } else if (climbZoneCooldown.Cooled && anim.FacingRight && right.ClimbZoneContact) {
             currentState = State.Climb;
 

@@ -63,9 +63,10 @@ public class CombinedCovers : MonoBehaviour {
 		}
 		
 		// The method returns on the first part in contact, so the fade-in timer below only starts
-		// once no part is touched.
+		// once no part is touched; a touch also cancels a pending fade-in.
 		foreach(Contact part in coverParts){
 			if(part.CatContact || openedExternaly){
+				fading = false;
 				if(part.renderer.enabled)
 					Uncover(true);
 				return;

@@ -1010,6 +1010,7 @@ public class GameManager : MonoBehaviour
             if ((levelNr == 1 && restart) || (levelNr == Application.levelCount - 1))
             {
                 loadingLevelOne = Application.LoadLevelAsync(1);
+                currentPlayableLevelLoadedOrLoading = 1;
                 restart = false;
                 currentPage = MenuPage.Start;
                 nextPage = MenuPage.Start;
