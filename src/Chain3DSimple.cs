@@ -44,7 +44,7 @@ public class Chain3DSimple : MonoBehaviour {
 			links.Add(Instantiate(linkGraphic, 
 				chainBegin.position + direction*linkGraphic.renderer.bounds.extents.y+ 
 				direction*linkGraphic.renderer.bounds.extents.y*1.3f*i, 
-				linkGraphic.transform.rotation * chainBegin.rotation * Quaternion.Euler(0, 90*(i%2), 0) ) as GameObject);
+				linkGraphic.transform.rotation * ( chainBegin.rotation * chainBegin.rotation) * Quaternion.Euler(0, 90*(i%2), 0) ) as GameObject);
 			
 			(links[i] as GameObject).transform.parent = chainBegin;
 		}
@@ -69,7 +69,7 @@ public class Chain3DSimple : MonoBehaviour {
 				links.Add(Instantiate(linkGraphic, 
 					chainBegin.position + direction*linkGraphic.renderer.bounds.extents.y+ 
 					direction*linkGraphic.renderer.bounds.extents.y*1.3f*i, 
-					linkGraphic.transform.rotation * chainBegin.rotation * Quaternion.Euler(0, 90*(i%2), 0)) as GameObject);
+					linkGraphic.transform.rotation * ( chainBegin.rotation * chainBegin.rotation) * Quaternion.Euler(0, 90*(i%2), 0)) as GameObject);
 				(links[i] as GameObject).transform.parent = chainBegin;
 			}
 		}

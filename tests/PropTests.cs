@@ -47,21 +47,24 @@ public class PropTests {
 		Game.Play(() => {
 			chain = new GameObject("Chain").AddComponent<Chain3DSimple>();
 			chain.linkGraphic = Link();
-			chain.chainBegin = new GameObject("Begin").transform;
+			chain.chainBegin = chain.transform;
 			chain.chainEnd = new GameObject("End").transform;
 			chain.chainEnd.position = new Vector3(1.3f, 0, 0);
-			chain.chainBegin.rotation = Quaternion.Euler(0, 0, 30);
 		});
 		Transform[] links = chain.chainBegin.GetComponentsInChildren<Transform>();
 		Assert.Equal(5, links.Length - 1);
 		Assert.Equal(0.25f + 0.325f * 4, links[5].position.x, 2);
 		Assert.Equal(0, links[5].position.y, 2);
-		Assert.Equal(-0.5f, (links[1].rotation * Vector3.up).x, 3);
+		Assert.Equal(1, (links[1].rotation * Vector3.up).x, 3);
 		chain.chainEnd.position = new Vector3(0.65f, 0, 0);
 		Engine.Frame();
 		Assert.Equal(3, Active(chain.chainBegin));
+		chain.chainBegin = new GameObject("Begin").transform;
 		chain.reset = true;
 		Engine.Frame();
+		chain.reset = true;
+		Engine.Frame();
+		Assert.Equal(0, chain.transform.childCount);
 		Assert.Equal(3, chain.chainBegin.GetComponentsInChildren<Transform>(true).Length - 1);
 	}
 
