@@ -97,7 +97,7 @@ public class BirdBurst : MonoBehaviour {
                 }
                 else
                 {
-                    Particle[] list = particleEmitter.particles; ;
+                    Particle[] list = particleEmitter.particles;
                     for (int p = 0; p < list.Length; p++)
                     {
                         if ((list[p].position - list[p].velocity.normalized * (list[p].size / 2) - (cat.transform.position + Vector3.up * 0.19f)).magnitude < catchDist)

@@ -343,7 +343,7 @@ public class Cat : MonoBehaviour {
         {
             Vector3 tempPos = right.Edge.transform.position;
             tempPos += leftClingeOffset;
-            anim.Play("clingeToEdge", (int)1);
+            anim.Play("clingeToEdge", 1);
             gameObject.transform.position = tempPos;
             // The tiny force wakes the body again so physics keeps running while pinned.
             rigidbody.AddForce(0, 0.01f, 0);
@@ -352,7 +352,7 @@ public class Cat : MonoBehaviour {
         {
             Vector3 tempPos = left.Edge.transform.position;
             tempPos += rightClingeOffset;
-            anim.Play("clingeToEdge", (int)-1);
+            anim.Play("clingeToEdge", -1);
             gameObject.transform.position = tempPos;
             rigidbody.AddForce(0, 0.01f, 0);
         }

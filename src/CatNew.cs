@@ -1454,8 +1454,8 @@ public class CatNew : MonoBehaviour {
         // Dust puffs spawn each step the ducking animation plays once dustCooldown has passed;
         // standing up restarts that cooldown for 0.3 s.
         if (anim.current.Equals("ducking") && dustCooldown.Cooled) {
-            GameObject right = Instantiate(dustRight, transform.position +(anim.FacingRight ? dustOffsetRightFacingRight : dustOffsetRightFacingLeft), dustRight.transform.rotation) as GameObject;
-            GameObject left = Instantiate(dustLeft, transform.position + (anim.FacingRight ? dustOffsetLeftFacingRight : dustOffsetLeftFacingLeft), dustLeft.transform.rotation) as GameObject;
+            Instantiate(dustRight, transform.position +(anim.FacingRight ? dustOffsetRightFacingRight : dustOffsetRightFacingLeft), dustRight.transform.rotation);
+            Instantiate(dustLeft, transform.position + (anim.FacingRight ? dustOffsetLeftFacingRight : dustOffsetLeftFacingLeft), dustLeft.transform.rotation);
         }
         if (!anim.current.Equals(animToPlay)) {
             if (playReverse) {

@@ -239,7 +239,6 @@ public class Contact : MonoBehaviour {
 
 	
 	private void OnTriggerStay(Collider other) {
-		GameObject o = other.gameObject;
 		string s = other.tag;
 		
 		int l = other.gameObject.layer;
