@@ -599,11 +599,11 @@ public class CatNew : MonoBehaviour {
 
         bool jumpHeightCapped;
         RaycastHit hitInfoEdge;
-        float moveVariable = 1;
+        float heightRayLength = 1;
         bool edgeFound;
         GameObject edge;
 
-        bool detectedEdge = JumpRaycasts(out jumpHeightCapped, out hitInfoHeight, moveVariable, out hitInfoEdge, out edgeFound, out edge);
+        bool detectedEdge = JumpRaycasts(out jumpHeightCapped, out hitInfoHeight, heightRayLength, out hitInfoEdge, out edgeFound, out edge);
 
         if (newJump) {
             if (jumpHeightCapped) {
